@@ -123,6 +123,7 @@ namespace DrasaTo
         // konstanten
         private const int MODE_AUTO = 1;
         private const int MODE_MAN = 2;
+        private const int ZERO = 0;
         private const string version = "Version: 4.5    ";
 
         // props
@@ -397,6 +398,7 @@ namespace DrasaTo
         private ToolStripMenuItem toolStripMenuItem1;
         private ToolStripMenuItem aboutToolStripMenuItem;
         private Button getErrorLog20;
+        private Button importAnalyzeLog;
 
         // constructor ////////////////////////////////////////////////////////
 
