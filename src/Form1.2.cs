@@ -678,6 +678,17 @@ namespace DrasaTo
         }
 
         /// <summary>
+        /// Returns what the port holds, or "" when nothing is pending. Mono's ReadExisting waits out
+        /// ReadTimeout and throws when no byte is pending, where .NET returns "".
+        /// </summary>
+        string ReadExisting()
+        {
+            if (serialPort1.BytesToRead == 0)
+                return "";
+            return serialPort1.ReadExisting();
+        }
+
+        /// <summary>
         /// Picks the reply parser by NewAccessMethode. Both versions return "error" when the device
         /// does not answer as expected.
         /// </summary>
@@ -720,7 +731,7 @@ namespace DrasaTo
                     {
                         // Drops any input still pending from an earlier command, so the lines read
                         // next belong to this one.
-                        message = serialPort1.ReadExisting();
+                        message = ReadExisting();
                         serialPort1.Write(cmd + "\r");
                         message = "";
                         message = serialPort1.ReadLine();
@@ -816,7 +827,7 @@ namespace DrasaTo
                 {
                     while (true)
                     {
-                        message = serialPort1.ReadExisting();
+                        message = ReadExisting();
                         serialPort1.Write(cmd + "\r");
                         message = "";
                         message = serialPort1.ReadLine();
@@ -928,7 +939,7 @@ namespace DrasaTo
             // restored only on success and stays at 500 ms after "error".
             while (tries++ <= 5)
             {
-                message = serialPort1.ReadExisting();
+                message = ReadExisting();
 
                 serialPort1.Write(cmd + "\r");
 
@@ -977,7 +988,7 @@ namespace DrasaTo
 
             while (tries++ <= 5)
             {
-                message = serialPort1.ReadExisting();
+                message = ReadExisting();
 
                 // counter is reset on each outer pass, so each pass sends up to six times.
                 // ReadExisting runs only between passes.
@@ -1029,7 +1040,7 @@ namespace DrasaTo
 
             while (tries++ <= 5)
             {
-                message = serialPort1.ReadExisting();
+                message = ReadExisting();
                 counter = 0;
                 serialPort1.Write(cmd + "\r");
                 while (counter++ <= 15)

@@ -328,7 +328,7 @@ namespace DrasaTo
             serialPort1.Write("v\r");
             Delay(500);
 
-            rData = serialPort1.ReadExisting();
+            rData = ReadExisting();
 
             rData = RemoveTailString(rData, "b");
             rData = rData.Replace("\r", "");

@@ -735,7 +735,7 @@ namespace DrasaTo
     private void changeAdaptertype(string value)
     {
       // Discards bytes already buffered on the port before the command goes out.
-      this.serialPort1.ReadExisting();
+      this.ReadExisting();
       this.serialPort1.Write("bc cxhal\r");
       this.Delay(200);
       this.Read();

@@ -770,7 +770,7 @@ namespace DrasaTo
                 {
                     // Reading first drops any stale bytes left from an earlier round, so the
                     // checks below only see what arrives after this "v\r".
-                    buffer = serialPort1.ReadExisting();
+                    buffer = ReadExisting();
                     serialPort1.Write("v\r");
                     Delay(500);
                 }
@@ -788,7 +788,7 @@ namespace DrasaTo
                 Delay(500);
                 do
                 {
-                    buffer = serialPort1.ReadExisting();
+                    buffer = ReadExisting();
                     Delay(200);
                     if (buffer.Length != 0)
                         break;
@@ -875,7 +875,7 @@ namespace DrasaTo
                 {
                     serialPort1.Write("v\r");
                     Delay(200);
-                    buffer = serialPort1.ReadExisting();   //If Length==0 then there might be something wrong. Exception would thow the program otherwise.
+                    buffer = ReadExisting();   //If Length==0 then there might be something wrong. Exception would thow the program otherwise.
                     if (buffer.Length == 0)       //sometimes the buffer is empty...
                         return (false);
 
@@ -955,7 +955,7 @@ namespace DrasaTo
                 }
                 catch (TimeoutException) { };
                 Delay(200);
-                buffer = serialPort1.ReadExisting();   //If Length==0 then there might be something wrong. Exception would thow the program otherwise.
+                buffer = ReadExisting();   //If Length==0 then there might be something wrong. Exception would thow the program otherwise.
                 if (buffer.Contains("SWVersion"))
                 {
                     return (true);
