@@ -437,10 +437,13 @@ namespace DrasaTo
                 unitData.errGmax = addDecPoint(unitData.errGmax, decpt_others);
                 unitData.errGmin = addDecPoint(unitData.errGmin, decpt_others);
 
-                // For unitType 3 the minimum gradient limits are always shown as negative. The
-                // minus is put in front unconditionally, without looking at the value.
-                unitData.warGmin = "-" + unitData.warGmin;
-                unitData.errGmin = "-" + unitData.errGmin;
+                // For unitType 3 the minimum gradient limits are always shown as negative. As for
+                // the offsets below, the minus is added only when the value does not already start
+                // with one, so the pairing after an upload keeps a single minus.
+                if (unitData.warGmin.IndexOf("-") != 0)
+                    unitData.warGmin = "-" + unitData.warGmin;
+                if (unitData.errGmin.IndexOf("-") != 0)
+                    unitData.errGmin = "-" + unitData.errGmin;
                 unitData.grad_akt = addDecPoint(unitData.grad_akt, 3);
                 unitData.offset_akt = addDecPoint(unitData.offset_akt, 1);
 
