@@ -116,6 +116,25 @@ namespace DrasaTo.Tests
             return (T) Ui.Private(Form, field);
         }
 
+        /// <summary>
+        /// Sets fields of Form1 itself, or of its unitData when the name starts with "unitData.".
+        /// </summary>
+        public void Set(params object[] namesAndValues)
+        {
+            Ui.Run(() =>
+            {
+                object data = Ui.Private(Form, "unitData");
+                for (int i = 0; i < namesAndValues.Length; i += 2)
+                {
+                    string name = (string) namesAndValues[i];
+                    object target = name.StartsWith("unitData.") ? data : Form;
+                    target.GetType().GetField(name.Replace("unitData.", ""), BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)
+                        .SetValue(target, namesAndValues[i + 1]);
+                }
+                typeof(Form1).GetField("unitData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, data);
+            });
+        }
+
         public string this[string control]
         {
             get { return Ui.Run(() => Get<Control>(control).Text); }
