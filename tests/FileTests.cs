@@ -15,11 +15,11 @@ namespace DrasaTo.Tests
         [Fact]
         public void Config_SavedFileOpensBackIntoTheBoxes_AndUploadWritesWhatChanged()
         {
+            string path = TempFile(".cnf");
             using (new StandIn())
             using (var app = new App())
             {
                 app.Connect();
-                string path = TempFile(".cnf");
                 Ui.Answer(path);
                 app.Menu("saveConfigAsToolStripMenuItem");
 
@@ -38,8 +38,18 @@ namespace DrasaTo.Tests
                 Ui.Answer("OK");
                 app.Click("buttonUpload");
                 Assert.Equal("420", app.Unit("pg sp1"));
-                File.Delete(path);
+                File.WriteAllLines(path, File.ReadAllLines(path).Select(l => l.StartsWith("warGmax :") ? "warGmax :1,00" : l));
             }
+            // A unit in a config role takes the file's values but not its limits.
+            using (new StandIn("--adapter 2"))
+            using (var app = new App())
+            {
+                app.Connect();
+                Ui.Answer(path);
+                app.Menu("openConfigurationToolStripMenuItem");
+                Assert.Equal(new[] { "4,20", "61,00" }, new[] { "tb_sp1", "boxWarSteigungMax" }.Select(c => app[c]));
+            }
+            File.Delete(path);
         }
 
         [Fact]
