@@ -101,7 +101,15 @@ namespace DrasaTo
             // clicked OK.
             if (CheckForSwUpdate() == true)
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/96mu-conf/");
+                try
+                {
+                    System.Diagnostics.Process.Start("http://www.vendor.example/96mu-conf/");
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // Mono opens no address given alone; xdg-open hands it to the desktop's browser.
+                    System.Diagnostics.Process.Start("xdg-open", "http://www.vendor.example/96mu-conf/");
+                }
             }
 
         }

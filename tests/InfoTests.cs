@@ -20,9 +20,10 @@ namespace DrasaTo.Tests
                 {
                     File.WriteAllText(file, "v:4.6\r\n");
                     Ui.Answer("OK");
-                    Assert.True((bool) app.Call("CheckForSwUpdate"));
+                    app.Menu("toolStripMenuItem1");
                     Assert.Contains("New version: 4.6", Ui.Messages.Single());
                     Assert.StartsWith("Update available.", Ui.Messages.Single());
+                    Assert.True(app.On(f => f.Visible && Application.OpenForms.Cast<Form>().Contains(f)));
                     Ui.Answer("Cancel");
                     Assert.False((bool) app.Call("CheckForSwUpdate"));
 
@@ -53,7 +54,7 @@ namespace DrasaTo.Tests
                 app.Menu("aboutToolStripMenuItem");
 
                 var info = Ui.Run(() => Application.OpenForms.OfType<FormInfo>().Single());
-                Assert.Contains("Version: 4.5", Ui.Run(() => string.Join("\n", info.Controls.Cast<Control>().Select(c => c.Text))));
+                Assert.Equal("Version: 4.5", Ui.Run(() => ((Label) Ui.Private(info, "labelVersion")).Text));
                 Ui.Run(() => info.Close());
             }
         }
