@@ -28,6 +28,12 @@ namespace DrasaTo.Tests
             Control control = null;
             var thread = new Thread(() =>
             {
+                // Mono opens a file dialog in the folder that the last one was left in, kept in
+                // ~/.mono/mwf_config. If that folder has gone since (an earlier checkout's), the
+                // dialog opens on ~/Desktop, and where that is missing too, its Save only complains in
+                // a box of its own. The tests' dialogs start where a first one does: here.
+                typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue")
+                    .Invoke(null, new object[] { "FileDialog", "LastFolder", Environment.CurrentDirectory });
                 control = new Control();
                 control.CreateControl();
                 var timer = new System.Windows.Forms.Timer { Interval = 100 };
