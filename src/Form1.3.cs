@@ -475,11 +475,12 @@ namespace DrasaTo
                             value = RemoveSubString(value, "-");
                         break;
                     // The readback for ifu is a text code, not the number written. "1" is expected
-                    // back as STROMFKT_0_20 and anything else as STROMFKT_4_20.
+                    // back as STROMFKT_0_20 and anything else as STROMFKT_4_20. A later pass finds
+                    // the code already in place and keeps it.
                     case "ifu":
                         if (String.Compare(value, "1") == 0)
                             value = "STROMFKT_0_20";
-                        else
+                        else if (!value.StartsWith("STROMFKT_"))
                             value = "STROMFKT_4_20";
                         break;
                 }
