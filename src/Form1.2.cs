@@ -936,7 +936,7 @@ namespace DrasaTo
             serialPort1.ReadTimeout = 500;
 
             // tries runs from 0 to 5, so there are six sends before "error". ReadTimeout is
-            // restored only on success and stays at 500 ms after "error".
+            // restored on both exits.
             while (tries++ <= 5)
             {
                 message = ReadExisting();
@@ -969,6 +969,7 @@ namespace DrasaTo
                 Delay(200);
             }
 
+            serialPort1.ReadTimeout = time;
             return "error";
         }
 
@@ -1020,13 +1021,14 @@ namespace DrasaTo
 
             }
 
+            serialPort1.ReadTimeout = time;
             return "error";
         }
 
         /// <summary>
         /// Sends cmd once per outer pass, then reads up to 16 answer pairs before sending again. An
         /// error, NOK or unknown parameter answer, a timeout included, returns "error" at once.
-        /// ReadTimeout is restored only on success.
+        /// ReadTimeout is restored on every exit.
         /// </summary>
         public string sendCmdProgressBarFLP(string cmd)
         {
@@ -1065,12 +1067,14 @@ namespace DrasaTo
                     }
                     else
                     {
+                        serialPort1.ReadTimeout = time;
                         return "error";
                     }
                     Delay(100);
                 }
             }
 
+            serialPort1.ReadTimeout = time;
             return "error";
         }
 

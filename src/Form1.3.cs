@@ -493,11 +493,13 @@ namespace DrasaTo
                     // The cache is keyed by the read-back name, so only names listed in
                     // updateUnitDataTable update unitData.
                     updateUnitDataTable(parameter, value);
+                    serialPort1.ReadTimeout = tempTime;
                     return true;
                 }
                 if (count++ >= 5)
                 {
                     MessageBox.Show("Communication error RX!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    serialPort1.ReadTimeout = tempTime;
                     return false;
                 }
                 Delay(700);
