@@ -756,7 +756,7 @@ namespace DrasaTo
 
                         substrings = Regex.Split(message, pattern);
 
-                        if (substrings.Length < 1)
+                        if (substrings.Length < 3)
                         {
                             // counter++ < 3 allows three resends; the fourth bad reply returns
                             // "error".
@@ -792,8 +792,7 @@ namespace DrasaTo
                 }
                 catch
                 {
-                    // Any exception in the loop lands here, including a timeout or a reply with
-                    // too few fields for the indexes above.
+                    // Any exception in the loop lands here, including a timeout.
                     Console.WriteLine("get pg cmd timeout :" + cmd);
                     return "error";
                 }
