@@ -80,7 +80,7 @@ namespace DrasaTo
                 Update = true;
                 unitNeedReset = true;
                 setUnitType();
-                if (adapterType == 3)
+                if (adapterType == 1)
                     UnitType();
                 else
                     UnitTypeOEM();
