@@ -529,15 +529,15 @@ namespace DrasaTo
 
             i = buffer.Length;
 
-            // A signed value loses its minus, is padded to at least three digits when decimals are
-            // wanted, and gets the minus back in front of the result. For example, "-5" with 2
-            // decimals gives "-0,05".
+            // A signed value loses its minus, is padded to at least three digits when two or more
+            // decimals are wanted, and gets the minus back in front of the result. For example,
+            // "-5" with 2 decimals gives "-0,05", and with 1 decimal "-0,5".
             if (buffer.IndexOf("-") == ZERO)
             {
                 negative_flag = 1;
                 buffer = RemoveSubString(buffer, "-");
 
-                if (decpoint != ZERO)
+                if (decpoint > 1)
                 {
                     if (buffer.Length == 2)
                     {
