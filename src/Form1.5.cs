@@ -399,8 +399,8 @@ namespace DrasaTo
 
     /// <summary>
     /// Only when at least one field was sent does the device get copy_flp_to_fm, then writeflp
-    /// after 500 ms, then a reset after a further 5 s. FLPData keeps the values from the last
-    /// download, so uploading again resends the same edits.
+    /// after 500 ms, then a reset after a further 5 s. Once the unit answers again the list is
+    /// downloaded anew, so FLPData holds what it stores and uploading again sends nothing.
     /// </summary>
     private void flp_upload_Click(object sender, EventArgs e)
     {
@@ -419,7 +419,12 @@ namespace DrasaTo
         // resetDevice reuses label47 and sets the progress bar to values from 0 to 100, so its
         // range rule applies here too.
         this.resetDevice();
-        this.label47.Text = "done";
+        // resetDevice leaves "error" in label47 when the unit never answered again.
+        if (this.label47.Text != "error")
+        {
+          this.flp_download_Click(sender, e);
+          this.label47.Text = "done";
+        }
         this.label47.Refresh();
       }
       else
