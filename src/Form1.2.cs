@@ -39,9 +39,9 @@ namespace DrasaTo
                             {
                                 // Read and display lines from the file until the end of
                                 // the file is reached.
-                                while (!temp.Contains("END"))
+                                while (!temp.StartsWith("END"))
                                 {
-                                    // The loop ends after the first line containing END has been
+                                    // The loop ends after the first line starting with END has been
                                     // handled. The save routine writes that line last as "END :".
                                     // If the file ends before such a line, ReadLine returns null
                                     // and the next call throws. The read then stops with the error
@@ -321,8 +321,8 @@ namespace DrasaTo
                     outputFile.WriteLine("Tcomp :" + unitData.tempFunction);
                     outputFile.WriteLine("Ttype :" + unitData.tempSensor);
                     outputFile.WriteLine("Toffset :" + unitData.tempOffset);
-                    // The loader stops at the first line containing END, so this line must stay
-                    // last, and no earlier key or value may contain END.
+                    // The loader stops at the first line starting with END, so this line must stay
+                    // last, and no earlier key may start with END.
                     outputFile.WriteLine("END :");
                   
                     outputFile.Close();

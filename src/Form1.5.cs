@@ -525,10 +525,10 @@ namespace DrasaTo
             try
             {
               // Each line is handled before this test runs, and reading stops after the first line
-              // that contains "END" anywhere, so a value holding that text also ends the load. A
-              // file without such a line reaches its end, where ReadLine returns null and IndexOf
-              // throws; the boxes filled so far keep their new text.
-              while (!str1.Contains("END"))
+              // that starts with "END", the closing line; a value holding that text does not end
+              // the load. A file without such a line reaches its end, where ReadLine returns null
+              // and IndexOf throws; the boxes filled so far keep their new text.
+              while (!str1.StartsWith("END"))
               {
                 str1 = streamReader.ReadLine();
                 // Key and value are split around the colon, which relies on the "KEY :value"
@@ -669,7 +669,7 @@ namespace DrasaTo
             }
             catch (Exception ex)
             {
-              int num1 = (int) MessageBox.Show("The process failed: {0}" + ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+              int num1 = (int) MessageBox.Show("The process failed: " + ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             streamReader.Close();
             // Set even when reading stopped in the catch above, so a partly loaded file still
