@@ -1425,22 +1425,27 @@ namespace DrasaTo
                         {
                             try
                             {
-                                StreamReader sw = new StreamReader(openFileDialog1.InitialDirectory + openFileDialog1.FileName);
-
-                                while (sw.Peek() >= 0)
+                                using (StreamReader sw = new StreamReader(openFileDialog1.InitialDirectory + openFileDialog1.FileName))
                                 {
-                                    line = sw.ReadLine();
+                                    while (sw.Peek() >= 0)
+                                    {
+                                        line = sw.ReadLine();
 
-                                    errorLogBox.Items.Add(line);
-                                    // Selecting the last item keeps the newest line in view. Lines
-                                    // are appended without clearing, so importing twice shows both
-                                    // files.
-                                    errorLogBox.SelectedIndex = errorLogBox.Items.Count - 1;
+                                        errorLogBox.Items.Add(line);
+                                        // Selecting the last item keeps the newest line in view.
+                                        // Lines are appended without clearing, so importing twice
+                                        // shows both files.
+                                        errorLogBox.SelectedIndex = errorLogBox.Items.Count - 1;
+                                    }
+                                    sw.Close();
                                 }
-                                sw.Close();
                             }
 
-                            catch (Exception) { }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show("Could not read file from disk. Original error: " + ex.Message,
+                                    "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            }
                         }
                     }
                 }
