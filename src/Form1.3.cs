@@ -607,20 +607,20 @@ namespace DrasaTo
 
             //PP2 check
             checkstr = HandleDecPoint("pp2", tb_pp2.Text);
-            // Text that does not parse counts as 0 and is then range-checked as 0.
-            try { PP2double = double.Parse(checkstr); } catch { PP2double = 0; }
+            // Text that does not parse counts as below every range, so its box is refused in red.
+            try { PP2double = double.Parse(checkstr); } catch { PP2double = double.MinValue; }
 
             //SP2 check
             checkstr = HandleDecPoint("sp2", tb_sp2.Text);
-            try { SP2double = double.Parse(checkstr); } catch { SP2double = 0; }
+            try { SP2double = double.Parse(checkstr); } catch { SP2double = double.MinValue; }
 
             //PP1 check
             checkstr = HandleDecPoint("pp1", tb_pp1.Text);
-            try { PP1double = double.Parse(checkstr); } catch { PP1double = 0; }
+            try { PP1double = double.Parse(checkstr); } catch { PP1double = double.MinValue; }
 
             //SP1 check
             checkstr = HandleDecPoint("sp1", tb_sp1.Text);
-            try { SP1double = double.Parse(checkstr); } catch { SP1double = 0; }
+            try { SP1double = double.Parse(checkstr); } catch { SP1double = double.MinValue; }
 
             // Colours are reset first so a field marked red by an earlier check clears once it is
             // valid.
@@ -782,11 +782,13 @@ namespace DrasaTo
 
             //IB check
             checkstr = HandleDecPoint("ibx", tb_ib.Text);
-            try { IBdouble = double.Parse(checkstr); } catch { IBdouble = 0; }
+            // Text that does not parse counts as a start above and an end below any other, so it is
+            // refused in red.
+            try { IBdouble = double.Parse(checkstr); } catch { IBdouble = double.MaxValue; }
 
             //IE check
             checkstr = HandleDecPoint("iex", tb_ie.Text);
-            try { IEdouble = double.Parse(checkstr); } catch { IEdouble = 0; }
+            try { IEdouble = double.Parse(checkstr); } catch { IEdouble = double.MinValue; }
 
             // New values go through HandleDecPoint and cached ones through removeDecPoint, and all
             // four are then compared as plain numbers, so both conversions must yield the same
