@@ -1437,7 +1437,6 @@ namespace DrasaTo
                                         // shows both files.
                                         errorLogBox.SelectedIndex = errorLogBox.Items.Count - 1;
                                     }
-                                    sw.Close();
                                 }
                             }
 
